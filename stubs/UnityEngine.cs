@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        // Une seule scène ici : rien n'est détruit au chargement, il n'y a rien à garder.
+        // One scene only here: nothing is destroyed on load, so there is nothing to keep.
         public static void DontDestroyOnLoad(Object target) { }
     }
 

@@ -9,6 +9,7 @@ using UnityEngine.Localization.Settings;
 
 Log.Use(new ManualLogSource("SharedExample"));
 GameManager game = new GameObject("GameManager").AddComponent<GameManager>();
+string UiText() => LocalizationSettings.StringDatabase.GetTable("UI Text").GetEntry("example.hello").Value;
 
 Translations.Add("example.hello", "Bonjour", "Hello");
 Translations.SetLanguage("fr");
@@ -16,10 +17,10 @@ Console.WriteLine($"fr : {Translations.Get("example.hello")}");
 Translations.SetLanguage("en");
 Console.WriteLine($"en : {Translations.Get("example.hello")}");
 game.Spawned();
-Console.WriteLine($"« UI Text » après Spawned : {LocalizationSettings.StringDatabase.GetTable("UI Text").GetEntry("example.hello").Value}");
+Console.WriteLine($"« UI Text » après Spawned : {UiText()}");
 Translations.SetLanguage("auto");
 LocalizationSettings.SelectedLocale = Locale.CreateLocale("fr");
-Console.WriteLine($"« UI Text » après passage du jeu en français : {LocalizationSettings.StringDatabase.GetTable("UI Text").GetEntry("example.hello").Value}");
+Console.WriteLine($"« UI Text » après passage du jeu en français : {UiText()}");
 
 var alice = new PlayerController { Ref = new PlayerRef { PlayerId = 1 } };
 var bob = new PlayerController { Ref = new PlayerRef { PlayerId = 2 } };

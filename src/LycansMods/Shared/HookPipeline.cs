@@ -23,7 +23,7 @@ namespace LycansMods.Shared
 
         public static void Register(string method, int priority, string owner, HookPhase phase, Action<IDictionary<string, object>> step)
         {
-            Dictionary<string, List<Step>> table = DomainData.Get<Dictionary<string, List<Step>>>(TableKey);
+            Dictionary<string, List<Step>> table = Table();
             if (!table.TryGetValue(method, out List<Step> steps)) table[method] = steps = new List<Step>();
             int index = steps.FindIndex(s => s.Item1 > priority);
             steps.Insert(index < 0 ? steps.Count : index, Tuple.Create(priority, owner, (int)phase, step));
@@ -38,9 +38,11 @@ namespace LycansMods.Shared
 
         public static void RunAfter(string method, IDictionary<string, object> data) => Run(method, HookPhase.After, data);
 
+        private static Dictionary<string, List<Step>> Table() => DomainData.Get<Dictionary<string, List<Step>>>(TableKey);
+
         private static void Run(string method, HookPhase phase, IDictionary<string, object> data)
         {
-            if (!DomainData.Get<Dictionary<string, List<Step>>>(TableKey).TryGetValue(method, out List<Step> steps)) return;
+            if (!Table().TryGetValue(method, out List<Step> steps)) return;
             foreach (Step step in steps.ToArray())
             {
                 if (phase == HookPhase.Before && IsCancelled(data)) return;

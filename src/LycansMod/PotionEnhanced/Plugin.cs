@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using BepInEx;
 using BepInEx.Configuration;
 using LycansMods.Shared;
-using UnityEngine;
 
 namespace LycansMod.PotionEnhanced
 {

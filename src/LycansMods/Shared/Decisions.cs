@@ -1,9 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using BepInEx;
-using BepInEx.Configuration;
-using UnityEngine;
 
 namespace LycansMods.Shared
 {

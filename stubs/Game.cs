@@ -18,7 +18,7 @@ public class GameManager : MonoBehaviour
     public int Score;
     public int MaxScore;
 
-    /// <summary>Les effets des potions du jeu : un par type, avec la durée du jeu.</summary>
+    /// <summary>The game's potion effects: one per type, with its game duration.</summary>
     public readonly List<Effect> Effects = new List<Effect>
     {
         new AuditionEffect { duration = 60 }, new FlatulenceEffect { duration = 30 }, new GiantEffect { duration = 20 },

@@ -110,8 +110,7 @@ namespace LycansMods.Shared
         {
             // Marked installed before subscribing, so the locale and spawn hooks are added only
             // once per AppDomain.
-            if (AppDomain.CurrentDomain.GetData(InstalledKey) != null) return;
-            AppDomain.CurrentDomain.SetData(InstalledKey, true);
+            if (!DomainData.First(InstalledKey)) return;
             LocalizationSettings.SelectedLocaleChanged += _ => TryPush();
             On.GameManager.Spawned += (orig, self) =>
             {
@@ -146,14 +145,8 @@ namespace LycansMods.Shared
             }
         }
 
-        private static Dictionary<string, string[]> Entries()
-        {
-            // The stored dictionary is reused if present, otherwise a new one is created and
-            // published for all mods.
-            if (AppDomain.CurrentDomain.GetData(EntriesKey) is Dictionary<string, string[]> entries) return entries;
-            var created = new Dictionary<string, string[]>();
-            AppDomain.CurrentDomain.SetData(EntriesKey, created);
-            return created;
-        }
+        // The stored dictionary is reused if present, otherwise a new one is created and
+        // published for all mods.
+        private static Dictionary<string, string[]> Entries() => DomainData.Get<Dictionary<string, string[]>>(EntriesKey);
     }
 }
